@@ -1,0 +1,8 @@
+using DentedPixel;
+
+namespace DentedPixel
+{
+    public class LeanDummy
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class textureFade : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
