@@ -307,9 +307,9 @@ public class interfaceManager : MonoBehaviour
         if (addToHistory)
             if (path != currentPath)
             {
+                pathHistory.RemoveRange(historyIndex + 1, pathHistory.Count - historyIndex - 1);
                 pathHistory.Add(path);
                 historyIndex++;
-                pathHistory.RemoveRange(historyIndex + 1, pathHistory.Count - historyIndex - 1);
             }
         foreach (GameObject g in instantiatedFiles)
         {
@@ -319,8 +319,8 @@ public class interfaceManager : MonoBehaviour
         currentPath = path;
         if (path != "")
         {
-            if (currentPath[currentPath.Length - 1] != '\\')
-                currentPath = currentPath + @"\";
+            if (currentPath[currentPath.Length - 1] != Path.DirectorySeparatorChar)
+                currentPath = currentPath + Path.DirectorySeparatorChar;
             string[] tempFiles = Directory.GetFiles(currentPath);
             string[] directories = Directory.GetDirectories(currentPath);
 
@@ -335,7 +335,7 @@ public class interfaceManager : MonoBehaviour
             foreach (string t in tempFiles)
             {
                 filePrefabScript fps = Instantiate(fileDisplayPrefab, fileDisplayParent).GetComponent<filePrefabScript>();
-                fps.extention = t.Contains(".") ? t.Split('.')[1] : "";
+                fps.extention = Path.GetFileName(t).Contains(".") ? Path.GetFileName(t).Split('.')[1] : "";
                 fps.fileName = t.Substring(currentPath.Length);
                 instantiatedFiles.Add(fps.gameObject);
             }
@@ -357,11 +357,11 @@ public class interfaceManager : MonoBehaviour
 
     public void GoToParentDirectory()
     {
-        List<string> pathSplit = currentPath.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        List<string> pathSplit = currentPath.Split(new char[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries).ToList();
         if (pathSplit.Count > 1)
         {
             pathSplit.RemoveAt(pathSplit.Count - 1);
-            string newPath = string.Join("\\", pathSplit);
+            string newPath = (currentPath[0] == Path.DirectorySeparatorChar ? currentPath.Substring(0, 1) : "") + string.Join(Path.DirectorySeparatorChar, pathSplit);
             DisplayPath(newPath);
         }
     }
@@ -407,7 +407,7 @@ public class interfaceManager : MonoBehaviour
 
         try
         {
-            File.WriteAllBytes($"{currentPath}\\{fileNameInput.text}.{fileExtention}", encoded);
+            File.WriteAllBytes($"{currentPath}{Path.DirectorySeparatorChar}{fileNameInput.text}.{fileExtention}", encoded);
         }
         catch (Exception)
         {

@@ -145,7 +145,8 @@ namespace UnityEngine
     {
         public Vector2 anchorMin, anchorMax = Vector2.one, sizeDelta = new Vector2(100, 100);
         public Rect rect => new Rect(sizeDelta / -2, sizeDelta);
-        public override string ToString() => $"at {(Vector2)position} size {sizeDelta}" + (anchorMin.x == 0 && anchorMax.x == 1 ? "" : $" anchors {anchorMin}-{anchorMax}");
+        public override string ToString() => (sizeDelta.x == 100 && sizeDelta.y == 100 ? "" : $"at {(Vector2)position} size {sizeDelta}")
+            + (anchorMin.x == 0 && anchorMax.x == 1 ? "" : $" anchors {anchorMin}-{anchorMax}");
     }
 
     /// <summary>An orthographic camera: the screen's centre is its position, Screen.height pixels span 2 x orthographicSize.</summary>
@@ -227,6 +228,7 @@ namespace UnityEngine
             coroutines.Clear();
             destroys.Clear();
             LeanTween.tweens.Clear();
+            Input.held.Clear();
             Time.time = Time.deltaTime = 0;
             SynchronizationContext.SetSynchronizationContext(mainThread);
         }
