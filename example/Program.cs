@@ -29,7 +29,8 @@ public static class Program
         double last = 0, waitUntil = 0;
         while (true)
         {
-            if (clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out string line))
+            bool waiting = clock.Elapsed.TotalSeconds < waitUntil;
+            if (!waiting && lines.TryTake(out string line))
             {
                 string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length > 0 && words[0] == "quit")
@@ -39,7 +40,7 @@ public static class Program
                 else
                     Do(line);
             }
-            else if (lines.IsCompleted)
+            else if (!waiting && lines.IsCompleted)
                 break;
             double now = clock.Elapsed.TotalSeconds;
             Engine.Frame((float)(now - last));

@@ -268,7 +268,7 @@ namespace UnityEngine
             foreach (var c in routines)
                 if (c.owner.gameObject.destroyed || !Run(() => c.routine.MoveNext()))
                     coroutines.Remove(c);
-            LeanTween.Step();
+            Run(LeanTween.Step);
             while (mainThread.posted.TryDequeue(out var work))
                 Run(() => work.callback(work.state));
             foreach (var d in destroys.Where(d => d.time <= Time.time).ToList())

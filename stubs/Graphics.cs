@@ -36,24 +36,25 @@ namespace UnityEngine
             Color c = Color.white;
             if (colorKeys.Length > 0)
             {
-                var (a, b, f) = Around(colorKeys.Select(k => k.time).ToArray(), t);
+                var (a, b, f) = Around(colorKeys, k => k.time, t);
                 Color ca = colorKeys[a].color, cb = colorKeys[b].color;
                 c = new Color(ca.r + (cb.r - ca.r) * f, ca.g + (cb.g - ca.g) * f, ca.b + (cb.b - ca.b) * f);
             }
             if (alphaKeys.Length > 0)
             {
-                var (a, b, f) = Around(alphaKeys.Select(k => k.time).ToArray(), t);
+                var (a, b, f) = Around(alphaKeys, k => k.time, t);
                 c.a = alphaKeys[a].alpha + (alphaKeys[b].alpha - alphaKeys[a].alpha) * f;
             }
             return c;
         }
 
-        private static (int a, int b, float f) Around(float[] times, float t)
+        /// <summary>The keys before and after t, and how far t lies between them.</summary>
+        private static (int a, int b, float f) Around<T>(T[] keys, Func<T, float> time, float t)
         {
-            int b = Array.FindIndex(times, k => k >= t);
-            if (b < 0) return (times.Length - 1, times.Length - 1, 0);
+            int b = Array.FindIndex(keys, k => time(k) >= t);
+            if (b < 0) return (keys.Length - 1, keys.Length - 1, 0);
             if (b == 0) return (0, 0, 0);
-            return (b - 1, b, (t - times[b - 1]) / (times[b] - times[b - 1]));
+            return (b - 1, b, (t - time(keys[b - 1])) / (time(keys[b]) - time(keys[b - 1])));
         }
     }
 
