@@ -216,7 +216,7 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<(MonoBehaviour owner, IEnumerator routine)> coroutines = new List<(MonoBehaviour, IEnumerator)>();
         internal static readonly List<(GameObject obj, float time)> destroys = new List<(GameObject, float)>();
-        private static readonly MainThread mainThread = new MainThread();
+        private static MainThread mainThread = new MainThread();
 
         public static IEnumerable<GameObject> Objects => objects;
 
@@ -230,7 +230,8 @@ namespace UnityEngine
             LeanTween.tweens.Clear();
             Input.held.Clear();
             Time.time = Time.deltaTime = 0;
-            SynchronizationContext.SetSynchronizationContext(mainThread);
+            // A new context, so that a render of the scene before cannot resume into this one.
+            SynchronizationContext.SetSynchronizationContext(mainThread = new MainThread());
         }
 
         internal static void Add(MonoBehaviour b)
