@@ -56,6 +56,7 @@ public class GradientKey : MonoBehaviour
     public void StartDrag()
     {
         OnSelect();
+        interfaceManager.IMInstance.currentGradientKey = this;
     }
 
     public void Drag()

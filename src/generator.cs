@@ -113,7 +113,7 @@ public class generator : MonoBehaviour
         }
 
         borders = rect;
-        currentTex = new Texture2D(textureSize.x, textureSize.y);
+        Texture2D tex = currentTex = new Texture2D(textureSize.x, textureSize.y);
         Color[][] pixels;
         if (fast)
         {
@@ -124,7 +124,10 @@ public class generator : MonoBehaviour
             pixels = await Task.Run(() => GenerateFractal(token));
         }
         if (token.IsCancellationRequested)
+        {
+            Destroy(tex);//a cancelled render fills nothing
             return;
+        }
 
 
         for (int i = 0; i < textureSize.x; i++)//apply texture to image
@@ -142,7 +145,11 @@ public class generator : MonoBehaviour
         imageObj.GetComponent<SpriteRenderer>().sortingOrder = sortIndex;
         sortIndex++;
         if (fast)//destroys the fast versions
+        {
             Destroy(imageObj, 1);
+            Destroy(imageObj.GetComponent<SpriteRenderer>().sprite, 1);
+            Destroy(tex, 1);
+        }
         else
             textures.Push(imageObj);
 
@@ -152,6 +159,10 @@ public class generator : MonoBehaviour
     {
         foreach (var t in textures)//destroy old textures
         {
+            Sprite sprite = t.GetComponent<SpriteRenderer>().sprite;
+            if (sprite.texture != interfaceManager.IMInstance.toExport)//the export menu may still show and write it
+                Destroy(sprite.texture);
+            Destroy(sprite);
             Destroy(t);
         }
         textures.Clear();

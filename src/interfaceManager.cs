@@ -438,6 +438,11 @@ public class interfaceManager : MonoBehaviour
             prev.SetPixel(i, 0, generator.colorRange.Evaluate((float)i / 100));
         }
         prev.Apply();
+        if (gradientPreview.sprite != null)//the old preview is replaced
+        {
+            Destroy(gradientPreview.sprite.texture);
+            Destroy(gradientPreview.sprite);
+        }
         gradientPreview.sprite = Sprite.Create(prev, new Rect(0, 0, 100, 1), Vector2.one / 2);
         if (!fast)
             generator.deleteAllTextures();

@@ -13,6 +13,7 @@ namespace UnityEngine
     public class Object
     {
         public string name;
+        public bool destroyed;
 
         public static GameObject Instantiate(GameObject original, Transform parent = null)
         {
@@ -30,7 +31,7 @@ namespace UnityEngine
             return copy;
         }
 
-        public static void Destroy(GameObject obj, float t = 0) => Engine.destroys.Add((obj, Time.time + t));
+        public static void Destroy(Object obj, float t = 0) => Engine.destroys.Add((obj, Time.time + t));
 
         internal object Clone() => MemberwiseClone();
     }
@@ -39,7 +40,7 @@ namespace UnityEngine
     {
         public Transform transform;
         internal List<Component> components = new List<Component>();
-        public bool activeSelf = true, prefab, destroyed;
+        public bool activeSelf = true, prefab;
 
         public GameObject(string name) : this(name, false) { }
 
@@ -215,7 +216,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<(MonoBehaviour owner, IEnumerator routine)> coroutines = new List<(MonoBehaviour, IEnumerator)>();
-        internal static readonly List<(GameObject obj, float time)> destroys = new List<(GameObject, float)>();
+        internal static readonly List<(Object obj, float time)> destroys = new List<(Object, float)>();
         private static MainThread mainThread = new MainThread();
 
         public static IEnumerable<GameObject> Objects => objects;
@@ -282,9 +283,10 @@ namespace UnityEngine
             Input.scroll = 0;
         }
 
-        private static void DestroyNow(GameObject obj)
+        private static void DestroyNow(Object o)
         {
-            obj.destroyed = true;
+            o.destroyed = true;
+            if (!(o is GameObject obj)) return;
             objects.Remove(obj);
             behaviours.RemoveAll(b => b.gameObject == obj);
             obj.transform.parent = null;

@@ -58,7 +58,7 @@ namespace UnityEngine
         }
     }
 
-    public class Texture2D
+    public class Texture2D : Object
     {
         public readonly int width, height;
         private readonly Color[] pixels;

@@ -125,15 +125,21 @@ public class JobTests
     [Fact]
     public void J6_AHeldButtonChangesItsFieldWithQuickPreviewsThatVanish()
     {
+        Rendered();
+        Texture2D cleared = LastImage();
         Do("addY BeginPress");
         Frames(1);
         Do("addY EndPress");
         Assert.InRange(gen.startValue.y, 0.5f, 0.55f);
         Assert.Equal(gen.startValue.y.ToString(), Shown<TMP_InputField>("vectorYFiefd").text);
-        Assert.Contains(Engine.Objects, o => o.GetComponent<SpriteRenderer>()?.sprite.texture.width == 80);
+        Sprite[] quick = Engine.Objects.Select(o => o.GetComponent<SpriteRenderer>()?.sprite).Where(s => s?.texture.width == 80).ToArray();
+        Assert.NotEmpty(quick);
         Rendered();
         Frames(1.1f);
         Assert.DoesNotContain(Engine.Objects, o => o.GetComponent<SpriteRenderer>()?.sprite.texture.width == 80);
+        // Their textures and sprites go with them, and so does the render that the release cleared.
+        Assert.All(quick, s => Assert.True(s.destroyed && s.texture.destroyed));
+        Assert.True(cleared.destroyed);
     }
 
     [Fact]
