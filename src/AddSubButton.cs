@@ -48,7 +48,7 @@ public class AddSubButton : MonoBehaviour
         }
         else if(myVal.GetType() == typeof(float))
         {
-            myField.SetValue(generator, (float)(System.Convert.ToSingle(myVal) + speed * speedMultiplicator * Time.deltaTime));
+            myField.SetValue(generator, System.Convert.ToSingle(myVal) + speed * speedMultiplicator * Time.deltaTime);
         }
         else if (myVal.GetType() == typeof(int))
         {
@@ -56,7 +56,7 @@ public class AddSubButton : MonoBehaviour
             // step per 0.25 s. Speed 0 gives an infinite interval, so the field never changes.
             if (lastIntChangeTime > 1f / (Mathf.Abs(speed) * speedMultiplicator))
             {
-                myField.SetValue(generator, (int)(System.Convert.ToInt32(myVal) + (speed > 0 ? 1 : -1)));
+                myField.SetValue(generator, System.Convert.ToInt32(myVal) + (speed > 0 ? 1 : -1));
                 lastIntChangeTime = 0;
             }
             lastIntChangeTime += Time.deltaTime;

@@ -182,10 +182,9 @@ public class generator : MonoBehaviour
             for (int y = 0; y < textureSize.y; y++)
             {
                 float Z = isJulia ? CalcPixelJulia(x, y) : CalcPixelMandelbrot(x, y);
-                Color pixl = colorRange.Evaluate(Z / nbIterations);
-                pixels[x][y] = pixl;
+                pixels[x][y] = colorRange.Evaluate(Z / nbIterations);
             }
-            operationProgress = (float)x / (float)textureSize.x;
+            operationProgress = (float)x / textureSize.x;
 
             if (token.IsCancellationRequested)
             {

@@ -245,9 +245,9 @@ public class interfaceManager : MonoBehaviour
         Instantiate(loaderPrefab, exportPreview.transform);
 
         Vector2Int exportRes = new Vector2Int(int.Parse(exportResX.text), int.Parse(exportResY.text));
-        Vector2 size = new Vector2((float)(exportRes.x / (float)exportRes.y) * 2 * mainCam.orthographicSize, mainCam.orthographicSize * 2);
+        Vector2 size = new Vector2((float)exportRes.x / exportRes.y * 2 * mainCam.orthographicSize, mainCam.orthographicSize * 2);
         Vector2 pos = mainCam.gameObject.transform.position;
-        Rect rect = new Rect(new Vector2(pos.x, pos.y) - size / 2, size);
+        Rect rect = new Rect(pos - size / 2, size);
 
         if (generator.currentTask != null && !generator.currentTask.IsCompleted)
             generator.cancelSource.Cancel();
@@ -342,7 +342,7 @@ public class interfaceManager : MonoBehaviour
         }
         else//conditions speciales si on veut tout le pc, gere le cas o le Path demande est root
         {
-            foreach (char c in "AZERTYUIOPQSDFGHJKLMWXCVBN".ToCharArray())
+            foreach (char c in "AZERTYUIOPQSDFGHJKLMWXCVBN")
             {
                 if (Directory.Exists(c + @":\"))//si le disque existe
                 {
