@@ -51,7 +51,7 @@ public class JobTests
     private static Texture2D LastImage() => Engine.Objects.Last(o => o.name == "image(Clone)").GetComponent<SpriteRenderer>().sprite.texture;
 
     [Fact]
-    public void J1_TheViewIsRenderedInTheEscapeTimeColoursOfTheGradient()
+    public void TheViewIsRenderedInTheEscapeTimeColoursOfTheGradient()
     {
         Do("mouse 120 40", "camera NewGradientKey", "mouse 520 40", "camera NewGradientKey");
         Rendered();
@@ -63,7 +63,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_ADragKeepsTheGrabbedPointUnderTheCursorAndTheWheelZooms()
+    public void ADragKeepsTheGrabbedPointUnderTheCursorAndTheWheelZooms()
     {
         Do("mouse 320 180", "down 0", "mouse 410 180", "up 0", "scroll 0.25");
         Frames(2);
@@ -77,7 +77,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_CentreTakesTheCameraToTheOriginWithinASecond()
+    public void CentreTakesTheCameraToTheOriginWithinASecond()
     {
         Do("mouse 320 180", "down 0", "mouse 500 100", "up 0", "scroll 0.5", "camera centerCamera");
         Frames(1.1f);
@@ -86,7 +86,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_ParametersAreShownAndAppliedWithAQuickPreview()
+    public void ParametersAreShownAndAppliedWithAQuickPreview()
     {
         Assert.Equal("20", Shown<TMP_InputField>("nbIterFiefd").text);
         Do("vectorYFiefd = 0.25", "nbIterFiefd = 30", "toleranceFiefd = 1", "tolerancePowerFiefd = 3", "camera ApplyValues true");
@@ -109,7 +109,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_SwitchingTheSetSwapsLabelFieldButtonsAndSelector()
+    public void SwitchingTheSetSwapsLabelFieldButtonsAndSelector()
     {
         Do("camera SwichType");
         Assert.True(gen.isJulia);
@@ -123,7 +123,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_AHeldButtonChangesItsFieldWithQuickPreviewsThatVanish()
+    public void AHeldButtonChangesItsFieldWithQuickPreviewsThatVanish()
     {
         Rendered();
         Texture2D cleared = LastImage();
@@ -168,7 +168,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_TheExportIsRenderedUnderALoaderAndWrittenInEachFormat()
+    public void TheExportIsRenderedUnderALoaderAndWrittenInEachFormat()
     {
         string folder = Directory.CreateTempSubdirectory().FullName;
         Do("exportResX = 64", "exportResY = 36", $"camera DisplayPath {folder}", "camera toggleExportMenu");
@@ -200,7 +200,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_TheBrowserListsFoldersThenFilesWithTheirIconsAndKeepsItsHistory()
+    public void TheBrowserListsFoldersThenFilesWithTheirIconsAndKeepsItsHistory()
     {
         string folder = Path.Combine(Directory.CreateTempSubdirectory().FullName, "a.b");
         Directory.CreateDirectory(Path.Combine(folder, "sub"));
@@ -236,7 +236,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_GradientKeysAreAddedSelectedDraggedEditedAndDeleted()
+    public void GradientKeysAreAddedSelectedDraggedEditedAndDeleted()
     {
         Do("mouse 220 40", "camera NewGradientKey", "mouse 420 40", "camera NewGradientKey", "gradientKey(Clone) Click");
         Frames(0.5f);
@@ -257,7 +257,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_TheCoordinatesShowTheOriginAndThePointersComplexValue()
+    public void TheCoordinatesShowTheOriginAndThePointersComplexValue()
     {
         Do("mouse 320 180", "down 0", "mouse 230 180", "up 0", "camera ToggleCoordinates", "mouse 500 90");
         Frames(0.3f);
