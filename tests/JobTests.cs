@@ -19,6 +19,7 @@ public class JobTests
         im = Camera.main.GetComponent<interfaceManager>();
         gen.nbIterations = 20;
         Frames(0.1f);
+        Rendered();//a cancelled render reports 1 and would fade a new loader
     }
 
     /// <summary>Each line, then a frame, as the example takes them.</summary>
