@@ -126,7 +126,6 @@ public class JobTests
     [Fact]
     public void AHeldButtonChangesItsFieldWithQuickPreviewsThatVanish()
     {
-        Rendered();
         Texture2D cleared = LastImage();
         Do("addY BeginPress");
         Frames(1);
