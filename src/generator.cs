@@ -113,6 +113,7 @@ public class generator : MonoBehaviour
         }
 
         borders = rect;
+        operationProgress = 0;//not the last render's 1, which would fade a new loader
         Texture2D tex = currentTex = new Texture2D(textureSize.x, textureSize.y);
         Color[][] pixels;
         if (fast)

@@ -242,7 +242,6 @@ public class interfaceManager : MonoBehaviour
 
     public void generateExport()//genere la texture pour l'export
     {
-        generator.operationProgress = 0;//the last render left 1, which would fade the new loader
         Instantiate(loaderPrefab, exportPreview.transform);
 
         Vector2Int exportRes = new Vector2Int(int.Parse(exportResX.text), int.Parse(exportResY.text));
